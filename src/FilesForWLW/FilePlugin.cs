@@ -260,7 +260,7 @@ namespace FilesForWLW
 		{
 			get
 			{
-				return _content.Properties.GetString("fileName", _content.Files.Filenames[0]);
+				return _content.Properties.GetString("fileName", null) ?? _content.Files.Filenames[0];
 			}
 			set
 			{
