@@ -42,7 +42,7 @@ namespace FilesForWLW.Tests
 		}
 
 		//answers the open-file dialog that CreateContent shows: types the path, then presses the button
-		public static DialogResult Insert(FilePlugin plugin, ISmartContent content, string path, string button)
+		static DialogResult Insert(FilePlugin plugin, ISmartContent content, string path, string button)
 		{
 			Timer timer = new Timer();
 			timer.Tick += delegate
@@ -102,6 +102,31 @@ namespace FilesForWLW.Tests
 		{
 			Assert.Equal(DialogResult.Cancel, Insert(new FilePlugin(), _content, _path, "Cancel"));
 			Assert.Empty(_content.Filenames);
+		}
+
+		[Fact]
+		public void EditorEditsTheLink()
+		{
+			FilePlugin plugin = new FilePlugin();
+			Insert(plugin, _content, _path, "Open");
+			SmartContentEditor editor = plugin.CreateEditor(null);
+			int edited = 0;
+			editor.ContentEdited += delegate { edited++; };
+			editor.SelectedContent = _content;
+			Control fileName = editor.Controls["txtFileName"];
+			Control className = editor.Controls["txtClass"];
+			Assert.Equal("notes.txt", fileName.Text);
+			Assert.Equal("", className.Text);
+
+			className.Text = "download";
+			fileName.Text = "Get the notes";
+			Assert.Equal(2, edited);
+			string link = "<a href=\"" + _content.GetUri("notes.txt") + "\" class=\"download\">";
+			Assert.Equal(link + "Get the notes</a>", plugin.GeneratePublishHtml(_content, null));
+
+			//an empty link text publishes the file name
+			fileName.Text = "";
+			Assert.Equal(link + "notes.txt</a>", plugin.GeneratePublishHtml(_content, null));
 		}
 	}
 }
