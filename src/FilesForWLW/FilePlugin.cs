@@ -177,13 +177,11 @@ namespace FilesForWLW
 		/// </summary>
 		protected override void OnSelectedContentChanged()
 		{
-			ISmartContent selectedContent = SelectedContent;
-
 			//unhook the changed events to prevent update the content
 			txtClass.TextChanged -= new EventHandler(txtClass_TextChanged);
 			txtFileName.TextChanged -= new EventHandler(txtFileName_TextChanged);
 
-			Settings s = new Settings(selectedContent);
+			Settings s = new Settings(SelectedContent);
 			txtFileName.Text = s.FileName;
 			txtClass.Text = s.ClassName;
 
