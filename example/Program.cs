@@ -1,4 +1,4 @@
-// The start: does Windows Live Writer's part with the File Plugin and no more.
+// Example program: does Windows Live Writer's part with the File Plugin and no more.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
